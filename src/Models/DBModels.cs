@@ -288,8 +288,7 @@ namespace Platform.Nemesis.DAL.Models
         }
 
         /// <summary>
-        /// Carries Archived but not SolverConfig, so the copy's SolverConfig is always null. A null
-        /// Rooms becomes an empty list.
+        /// A null Rooms becomes an empty list.
         /// </summary>
         public new UnitsPresetDB DeepCopy() => new UnitsPresetDB
         {
@@ -313,7 +312,8 @@ namespace Platform.Nemesis.DAL.Models
             MasterVersionId = MasterVersionId,
 
             Rooms = Rooms?.Select(l => l.DeepCopy()).ToList() ?? new List<BaseMassingConstant>(),
-            Archived = Archived
+            Archived = Archived,
+            SolverConfig = SolverConfig?.DeepCopy()
         };
 
         /// <summary>

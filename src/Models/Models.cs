@@ -32,6 +32,7 @@ namespace Platform.Nemesis.DAL.Models {
         CreationTime = this.CreationTime,
         UpdatingTime = this.UpdatingTime,
         MapImage = this.MapImage?.ToArray(),
+        IsContextFailed = this.IsContextFailed,
         Images = this.Images?.Select(l => l)?.ToList() ?? new List<string>()
       };
     }
@@ -392,6 +393,7 @@ namespace Platform.Nemesis.DAL.Models {
         MapDataID = this.MapDataID,
         Status = this.Status,
         Meta = this.Meta,
+        Spaces = this.Spaces?.DeepCopy(),
         UserData = this.UserData?.Select(p => new { p.Key, p.Value })?.ToDictionary(p => p.Key, p => p.Value),
         LastUpdatedOptionId = this.LastUpdatedOptionId,
         LastEditUserId = this.LastEditUserId,

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Models.Architecture;
-using Models.Interfaces;
 using Models.Rules;
 using MongoDB.Bson.Serialization.Attributes;
 using Newtonsoft.Json;

@@ -12,7 +12,7 @@ namespace Platform.Nemesis.DAL.Models
         /// Only fills Rooms when it is null or empty; an existing list, even a partial one, is left
         /// untouched.
         /// </summary>
-        public static void InitRooms(IUnitPreset unitsPreset)
+        public static void InitRooms(this IUnitPreset unitsPreset)
         {
             if (unitsPreset.Rooms == null || unitsPreset.Rooms.Count == 0)
             {
@@ -37,13 +37,13 @@ namespace Platform.Nemesis.DAL.Models
         }
 
         /// <summary>
-        /// Strips from the last dot, so "a/b.c/file" with no extension in the name becomes "a/b"; a
-        /// dot-less path comes back whole.
+        /// Strips from the last dot of the file name, so "a/b.c/file" comes back whole; a path
+        /// whose file name has no dot comes back whole.
         /// </summary>
         public static ReadOnlySpan<char> GetPathWithoutExtension(ReadOnlySpan<char> fullPath)
         {
             var position = fullPath.LastIndexOf('.');
-            return position < 0 ? fullPath : fullPath.Slice(0, position);
+            return position <= fullPath.LastIndexOfAny('/', '\\') ? fullPath : fullPath.Slice(0, position);
         }
     }
 }
