@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MongoDB.Bson;
@@ -33,6 +34,21 @@ namespace Platform.Nemesis.DAL.Implementation
             foreach (var field in fields)
                 models.Add(new CreateIndexModel<T>(Builders<T>.IndexKeys.Ascending(field)));
             return Collection.Indexes.CreateManyAsync(models);
+        }
+
+        protected async Task<T> Insert(T item)
+        {
+            await Collection.InsertOneAsync(item);
+            return item;
+        }
+
+        /// <summary>
+        /// Inserts the copy that copy makes of the record with that id; null when there is none.
+        /// </summary>
+        protected async Task<T> InsertCopy(TKey id, Func<T, T> copy)
+        {
+            var source = await GetOne(id);
+            return source == null ? default : await Insert(copy(source));
         }
 
         protected Task<T> GetOne(TKey id) => Collection.Find(ById(id)).FirstOrDefaultAsync();

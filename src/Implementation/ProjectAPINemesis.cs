@@ -19,13 +19,12 @@ namespace Platform.Nemesis.DAL.Implementation
 
         public Task InitIndexes2() => CreateAscendingIndexes(nameof(ProjectDB.Name), nameof(ProjectDB.CreationTime), nameof(ProjectDB.UpdatingTime));
 
-        public async Task<ProjectDB> CreateNewItem(string userId, long companyId)
+        public Task<ProjectDB> CreateNewItem(string userId, long companyId)
         {
             var project = ProjectDB.CreateProject(userId, companyId);
             project.ID = Helper.GetId(Guid.NewGuid());
             project.CreationTime = project.UpdatingTime = DateTime.UtcNow;
-            await Collection.InsertOneAsync(project);
-            return project;
+            return Insert(project);
         }
 
         public Task<IEnumerable<ProjectDB>> GetItemsByUserID(string userId, bool isFavorited, List<ProjectStatusType> projectStatusTypes, string search, string folderId, int skip, int take, string propName, DirectionType sortingDirection)
@@ -89,11 +88,8 @@ namespace Platform.Nemesis.DAL.Implementation
 
         public Task<bool> Update(ProjectDB item) => Replace(item.ID, item);
 
-        public async Task<ProjectDB> Clone(string id, string userId = null, string name = null)
+        public Task<ProjectDB> Clone(string id, string userId = null, string name = null) => InsertCopy(id, source =>
         {
-            var source = await GetOne(id);
-            if (source == null)
-                return null;
             var project = source.DeepCopy();
             project.ID = Helper.GetId(Guid.NewGuid());
             project.CreationTime = project.UpdatingTime = DateTime.UtcNow;
@@ -101,9 +97,8 @@ namespace Platform.Nemesis.DAL.Implementation
                 project.UserId = project.LastEditUserId = userId;
             if (name != null)
                 project.Name = name;
-            await Collection.InsertOneAsync(project);
             return project;
-        }
+        });
 
         public async Task<bool> UpdateLastEditedOption(string id, string optionId)
         {

@@ -1,0 +1,32 @@
+using System;
+using System.Threading.Tasks;
+using MongoDB.Driver;
+using Platform.Nemesis.DAL.Abstraction;
+using Platform.Nemesis.DAL.Models;
+
+namespace Platform.Nemesis.DAL.Implementation
+{
+    public sealed class OptionMapDataNemesis : MongoStore<OptionMapDataDB, string>, IOptionMapDataNemesis
+    {
+        public OptionMapDataNemesis(IMongoDatabase database) : base(database, "OptionMapData") { }
+
+        public Task<OptionMapDataDB> CreateNewItem()
+        {
+            var now = DateTime.UtcNow;
+            return Insert(new OptionMapDataDB { ID = Helper.GetId(Guid.NewGuid()), CreationTime = now, UpdatingTime = now });
+        }
+
+        public Task<bool> Update(OptionMapDataDB item) => Replace(item.ID, item);
+
+        /// <summary>
+        /// The record has no name field, so the name is not stored.
+        /// </summary>
+        public Task<OptionMapDataDB> Clone(string id, string name = null) => InsertCopy(id, source =>
+        {
+            var mapData = source.DeepCopy();
+            mapData.ID = Helper.GetId(Guid.NewGuid());
+            mapData.CreationTime = mapData.UpdatingTime = DateTime.UtcNow;
+            return mapData;
+        });
+    }
+}
