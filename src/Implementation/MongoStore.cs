@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization;
@@ -29,12 +30,7 @@ namespace Platform.Nemesis.DAL.Implementation
         protected static FilterDefinition<T> ById(TKey id) => Builders<T>.Filter.Eq("_id", id);
 
         protected Task CreateAscendingIndexes(params string[] fields)
-        {
-            var models = new List<CreateIndexModel<T>>();
-            foreach (var field in fields)
-                models.Add(new CreateIndexModel<T>(Builders<T>.IndexKeys.Ascending(field)));
-            return Collection.Indexes.CreateManyAsync(models);
-        }
+            => Collection.Indexes.CreateManyAsync(fields.Select(f => new CreateIndexModel<T>(Builders<T>.IndexKeys.Ascending(f))));
 
         protected async Task<T> Insert(T item)
         {
