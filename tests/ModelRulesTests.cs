@@ -75,6 +75,25 @@ namespace Platform.Nemesis.DAL.Tests
         }
 
         [Fact]
+        public void CleaningFoldersRemovesEmptiedLeavesWithNoSubfolderList()
+        {
+            var root = new Folder
+            {
+                Projects = new List<string> { "p1", "gone" },
+                Folders = new List<Folder>
+                {
+                    new Folder { FolderId = "kept", Projects = new List<string> { "p1" } },
+                    new Folder { FolderId = "emptied", Projects = new List<string> { "gone" } }
+                }
+            };
+
+            root.CleanFolders(new List<string> { "p1" });
+
+            Assert.Equal(new[] { "p1" }, root.Projects);
+            Assert.Equal("kept", Assert.Single(root.Folders).FolderId);
+        }
+
+        [Fact]
         public void DeepCopiesKeepMassingConstantsContextFlagAndSolverConfig()
         {
             var project = new ProjectDB { Spaces = new MassingConstants() };

@@ -57,8 +57,8 @@ namespace Platform.Nemesis.DAL.Models
                 // Children are cleaned first, so a child emptied by this pass is also removed.
                 Folders.ForEach(o => o.CleanFolders(projects));
                 // Removal goes through a snapshot list, because removing items while enumerating
-                // Folders directly would throw. A child with a null Folders list throws here.
-                Folders.Where(o => o.Folders.Count == 0 && o.Projects.Count == 0).ToList().ForEach(o => Folders.Remove(o));
+                // Folders directly would throw. A child with a null Folders list counts as empty.
+                Folders.Where(o => (o.Folders == null || o.Folders.Count == 0) && o.Projects.Count == 0).ToList().ForEach(o => Folders.Remove(o));
             }
         }
 
