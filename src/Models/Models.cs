@@ -263,9 +263,9 @@ namespace Platform.Nemesis.DAL.Models {
     }
 
     public override int GetHashCode() {
-      // Squares the coordinates, multiplies them and truncates to int. For example, X = 2 and Y =
-      // 3 give 36, and any point with a zero coordinate hashes to 0.
-      return (int)(X * X * Y * Y);
+      // Points within the tolerance are equal and that match is not transitive, so no hash of the
+      // coordinates gives every pair of equal points one code: all points share one.
+      return 0;
     }
 
     /// <summary>
@@ -319,9 +319,9 @@ namespace Platform.Nemesis.DAL.Models {
     }
 
     public override int GetHashCode() {
-      // Truncated product of squared coordinates. For example, (1,2,3) gives 36, and a zero on any
-      // axis gives 0.
-      return (int)(X * X * Y * Y * Z * Z);
+      // Points within the tolerance are equal and that match is not transitive, so no hash of the
+      // coordinates gives every pair of equal points one code: all points share one.
+      return 0;
     }
 
     /// <summary>
