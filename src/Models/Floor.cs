@@ -54,12 +54,11 @@ namespace Platform.Nemesis.DAL.Models
         {
             // The copy keeps the source Uuid. Any caller that needs a distinct identity must
             // assign a new one.
-            var o = new Floor
+            var floor = new Floor
             {
                 Uuid = Uuid,
                 Name = Name
             };
-            var floor = o;
             floor.Position = Position?.DeepCopy();
             floor.Rotation = Rotation?.DeepCopy();
             floor.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
@@ -68,7 +67,7 @@ namespace Platform.Nemesis.DAL.Models
             floor.Geometry = Geometry?.DeepCopy();
             floor.Contour = Contour?.DeepCopy();
             floor.Height = Height;
-            return o;
+            return floor;
         }
 
         /// <summary>

@@ -65,16 +65,15 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public Folder DeepCopy()
         {
-            var o = new Folder
+            var folder = new Folder
             {
                 FolderName = FolderName,
                 FolderId = FolderId
             };
-            var folder = o;
             folder.Folders = Folders?.Select(f => f.DeepCopy()).ToList();
             // Strings are immutable, so copying the list is enough to detach it.
             folder.Projects = Projects?.Select(p => p).ToList();
-            return o;
+            return folder;
         }
 
         /// <summary>

@@ -105,21 +105,20 @@ namespace Platform.Nemesis.DAL.Models
         {
             // Every field, including audit fields, is copied. The copy is the same record with the
             // same Uuid.
-            var o = new GenericObjectDB()
+            var genericObjectDB = new GenericObjectDB()
             {
                 Uuid = Uuid,
                 Name = Name,
                 Type = Type,
                 Data = Data
             };
-            var generic_object_db = o;
             // This makes a new dictionary that shares its value objects with the source.
-            generic_object_db.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
-            generic_object_db.CreationTime = CreationTime;
-            generic_object_db.UpdatingTime = UpdatingTime;
-            generic_object_db.LastEditUserId = LastEditUserId;
-            generic_object_db.CompanyId = CompanyId;
-            return o;
+            genericObjectDB.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
+            genericObjectDB.CreationTime = CreationTime;
+            genericObjectDB.UpdatingTime = UpdatingTime;
+            genericObjectDB.LastEditUserId = LastEditUserId;
+            genericObjectDB.CompanyId = CompanyId;
+            return genericObjectDB;
         }
     }
 

@@ -115,17 +115,16 @@ namespace Platform.Nemesis.DAL.Models
         {
             // Describes a flat numeric buffer. With ItemSize 3, an Array of 9 values holds 3
             // items.
-            var o = new GeometryObject
+            var geometryObject = new GeometryObject
             {
                 ItemSize = ItemSize,
                 Type = Type,
                 Normalized = Normalized
             };
-            var geometryObject = o;
             // Doubles are value types, so copying the list is enough to detach the copy from the
             // source.
             geometryObject.Array = Array?.Select(v => v).ToList();
-            return o;
+            return geometryObject;
         }
     }
 
@@ -251,11 +250,10 @@ namespace Platform.Nemesis.DAL.Models
         {
             // Nested hole lists are rebuilt point by point, so edits to the copy never reach the
             // source.
-            var o = new GeometryShape();
-            var geometry_shape = o;
-            geometry_shape.Shape = Shape?.Select(l => l.DeepCopy()).ToList();
-            geometry_shape.Holes = Holes?.Select(l => l.Select(h => h.DeepCopy()).ToList()).ToList();
-            return o;
+            var geometryShape = new GeometryShape();
+            geometryShape.Shape = Shape?.Select(l => l.DeepCopy()).ToList();
+            geometryShape.Holes = Holes?.Select(l => l.Select(h => h.DeepCopy()).ToList()).ToList();
+            return geometryShape;
         }
     }
 }

@@ -56,18 +56,17 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public FloorWithMesh DeepCopy()
         {
-            var o = new FloorWithMesh
+            var floor = new FloorWithMesh
             {
                 Uuid = Uuid,
                 Name = Name
             };
-            var floor = o;
             floor.Position = Position?.DeepCopy();
             floor.Rotation = Rotation?.DeepCopy();
             floor.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
             // The whole mesh is duplicated, so copying a large floor copies all its vertex data.
             floor.Geometry = Geometry?.DeepCopy();
-            return o;
+            return floor;
         }
     }
 
@@ -86,18 +85,17 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public BlockWithMesh DeepCopy()
         {
-            var o = new BlockWithMesh
+            var blockWithMesh = new BlockWithMesh
             {
                 Uuid = Uuid,
                 Name = Name
             };
-            var block_with_mesh = o;
-            block_with_mesh.Position = Position?.DeepCopy();
-            block_with_mesh.Rotation = Rotation?.DeepCopy();
-            block_with_mesh.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
+            blockWithMesh.Position = Position?.DeepCopy();
+            blockWithMesh.Rotation = Rotation?.DeepCopy();
+            blockWithMesh.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
             // Copying a block copies every floor and its mesh in turn.
-            block_with_mesh.Floors = Floors?.Select(l => l.DeepCopy()).ToList();
-            return o;
+            blockWithMesh.Floors = Floors?.Select(l => l.DeepCopy()).ToList();
+            return blockWithMesh;
         }
     }
 
@@ -126,20 +124,19 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public BuildingWithMesh DeepCopy()
         {
-            var o = new BuildingWithMesh
+            var buildingWithMesh = new BuildingWithMesh
             {
                 Uuid = Uuid,
                 Name = Name
             };
-            var building_with_mesh = o;
-            building_with_mesh.Position = Position?.DeepCopy();
-            building_with_mesh.Rotation = Rotation?.DeepCopy();
-            building_with_mesh.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
-            building_with_mesh.Blocks = Blocks?.Select(l => l.DeepCopy()).ToList();
+            buildingWithMesh.Position = Position?.DeepCopy();
+            buildingWithMesh.Rotation = Rotation?.DeepCopy();
+            buildingWithMesh.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
+            buildingWithMesh.Blocks = Blocks?.Select(l => l.DeepCopy()).ToList();
             // Copied from the property, not re-read from UserData. The user data copy carries the
             // stored entry on its own.
-            building_with_mesh.CoveToolProjectId = CoveToolProjectId;
-            return o;
+            buildingWithMesh.CoveToolProjectId = CoveToolProjectId;
+            return buildingWithMesh;
         }
 
         /// <summary>

@@ -42,17 +42,16 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public RawLayoutVariant DeepCopy()
         {
-            var o = new RawLayoutVariant
+            var rawLayoutVariant = new RawLayoutVariant
             {
                 Uuid = Uuid,
                 Name = Name
             };
-            var raw_layout_variant = o;
             // Each list is copied on its own. A null list stays null in the copy.
-            raw_layout_variant.Units = Units?.Select(l => l.DeepCopy()).ToList();
-            raw_layout_variant.Regions = Regions?.Select(l => l.DeepCopy()).ToList();
-            raw_layout_variant.Contours = Contours?.Select(l => l.DeepCopy()).ToList();
-            return o;
+            rawLayoutVariant.Units = Units?.Select(l => l.DeepCopy()).ToList();
+            rawLayoutVariant.Regions = Regions?.Select(l => l.DeepCopy()).ToList();
+            rawLayoutVariant.Contours = Contours?.Select(l => l.DeepCopy()).ToList();
+            return rawLayoutVariant;
         }
     }
 
@@ -94,11 +93,10 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public RawLayoutContainer DeepCopy()
         {
-            var o = new RawLayoutContainer
+            var layoutContainer = new RawLayoutContainer
             {
                 Uuid = Uuid
             };
-            var layoutContainer = o;
             layoutContainer.Position = Position?.DeepCopy();
             layoutContainer.Rotation = Rotation?.DeepCopy();
             layoutContainer.Flip = Flip?.DeepCopy();
@@ -109,7 +107,7 @@ namespace Platform.Nemesis.DAL.Models
             layoutContainer.BlockToFloorToLayoutVarianMap = BlockToFloorToLayoutVarianMap?
                     .ToDictionary(k => k.Key, v => v.Value?.ToDictionary(kk => kk.Key, vv => vv.Value) ?? new Dictionary<string, string>())
                 ?? new Dictionary<string, Dictionary<string, string>>();
-            return o;
+            return layoutContainer;
         }
     }
 }

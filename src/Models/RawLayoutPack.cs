@@ -22,15 +22,14 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public RawLayoutPack DeepCopy()
         {
-            var o = new RawLayoutPack
+            var rawLayoutPack = new RawLayoutPack
             {
                 Uuid = Uuid,
                 Name = Name
             };
-            var raw_layout_pack = o;
             // A null Variants stays null, and an empty list copies as an empty list.
-            raw_layout_pack.Variants = Variants?.Select(l => l.DeepCopy()).ToList();
-            return o;
+            rawLayoutPack.Variants = Variants?.Select(l => l.DeepCopy()).ToList();
+            return rawLayoutPack;
         }
     }
 }

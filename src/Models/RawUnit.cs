@@ -84,24 +84,23 @@ namespace Platform.Nemesis.DAL.Models
         {
             // Ids and names are copied as they are, so the copy keeps the same Uuid and UnitId as
             // the source.
-            var o = new RawUnit
+            var rawUnit = new RawUnit
             {
                 Uuid = Uuid,
                 Name = Name,
                 Type = Type,
                 UnitId = UnitId
             };
-            var raw_unit = o;
-            raw_unit.Body = Body?.DeepCopy();
+            rawUnit.Body = Body?.DeepCopy();
             // Only the dictionary is new. Each value object is shared with the source, so mutable
             // values still alias.
-            raw_unit.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
-            raw_unit.Contour = Contour?.Select(l => l.DeepCopy()).ToList();
+            rawUnit.UserData = UserData?.ToDictionary(p => p.Key, p => p.Value);
+            rawUnit.Contour = Contour?.Select(l => l.DeepCopy()).ToList();
             // Each hole becomes its own new list of copied points. A null Holes stays null rather
             // than becoming empty.
-            raw_unit.Holes = Holes?.Select(l => l.Select(h => h.DeepCopy()).ToList()).ToList();
-            raw_unit.ElementId = ElementId;
-            return o;
+            rawUnit.Holes = Holes?.Select(l => l.Select(h => h.DeepCopy()).ToList()).ToList();
+            rawUnit.ElementId = ElementId;
+            return rawUnit;
         }
     }
 }
