@@ -22,11 +22,10 @@ namespace Platform.Nemesis.DAL.Models
         public Geometry DeepCopy()
         {
             // Holds the extrusion parameters. A null Parameters copies as null.
-            var o = new Geometry
+            return new Geometry
             {
                 Parameters = Parameters?.DeepCopy()
             };
-            return o;
         }
     }
 
@@ -65,8 +64,7 @@ namespace Platform.Nemesis.DAL.Models
         public Attributes DeepCopy()
         {
             // Each buffer is copied on its own. Any missing buffer stays null in the copy.
-            var o = new Attributes() { Position = Position?.DeepCopy(), Uv = Uv?.DeepCopy(), Normal = Normal?.DeepCopy() };
-            return o;
+            return new Attributes() { Position = Position?.DeepCopy(), Uv = Uv?.DeepCopy(), Normal = Normal?.DeepCopy() };
         }
     }
 
@@ -153,12 +151,11 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public Parameters DeepCopy()
         {
-            var o = new Parameters
+            return new Parameters
             {
                 Options = Options?.DeepCopy(),
                 Shapes = Shapes?.DeepCopy()
             };
-            return o;
         }
     }
 
@@ -199,13 +196,12 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public Options DeepCopy()
         {
-            var o = new Options
+            return new Options
             {
                 Steps = Steps,
                 Depth = Depth,
                 BevelEnabled = BevelEnabled
             };
-            return o;
         }
     }
 

@@ -33,12 +33,11 @@ namespace Platform.Nemesis.DAL.Models
         /// <inheritdoc/>
         public GeometryWithMesh DeepCopy()
         {
-            var o = new GeometryWithMesh()
+            return new GeometryWithMesh()
             {
                 Attributes = Attributes?.DeepCopy(),
                 Parameters = Parameters?.DeepCopy()
             };
-            return o;
         }
     }
 

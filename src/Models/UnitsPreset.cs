@@ -51,7 +51,7 @@ namespace Platform.Nemesis.DAL.Models
         /// </summary>
         public UnitsPreset DeepCopy()
         {
-            var res = new UnitsPreset()
+            return new UnitsPreset()
             {
                 Uuid = Uuid,
                 Name = Name,
@@ -73,7 +73,6 @@ namespace Platform.Nemesis.DAL.Models
                 Archived = Archived,
                 SolverConfig = SolverConfig?.DeepCopy()
             };
-            return res;
         }
     }
 
@@ -91,7 +90,7 @@ namespace Platform.Nemesis.DAL.Models
         /// </summary>
         public AssetIdentities DeepCopy()
         {
-            var res = new AssetIdentities()
+            return new AssetIdentities()
             {
                 WallExternal = WallExternal,
                 WallInternal = WallInternal,
@@ -100,7 +99,6 @@ namespace Platform.Nemesis.DAL.Models
                 Slabs = Slabs?.Select(x => x.DeepCopy()).ToList() ?? new List<ArchitectureAssembly>(),
                 Walls = Walls?.Select(x => x.DeepCopy()).ToList() ?? new List<ArchitectureAssembly>(),
             };
-            return res;
         }
         public List<ArchitectureAssembly> Slabs { get; set; } = new List<ArchitectureAssembly>();
         public List<ArchitectureAssembly> Walls { get; set; } = new List<ArchitectureAssembly>();
@@ -132,7 +130,7 @@ namespace Platform.Nemesis.DAL.Models
         /// </summary>
         public UnitDefinition DeepCopy()
         {
-            var res = new UnitDefinition()
+            return new UnitDefinition()
             {
                 Uuid = Uuid,
                 Name = Name,
@@ -147,7 +145,6 @@ namespace Platform.Nemesis.DAL.Models
                 Tags = Tags?.Select(l => l.DeepCopy()).ToList() ?? new List<BaseMassingConstant>(),
                 ElementId = ElementId
             };
-            return res;
         }
     }
 

@@ -81,11 +81,10 @@ namespace Platform.Nemesis.DAL.Models
         /// </summary>
         public UserDataObject DeepCopy()
         {
-            var res = new UserDataObject()
+            return new UserDataObject()
             {
                 UserData = UserData?.ToDictionary(p => p.Key, p => p.Value)
             };
-            return res;
         }
     }
 
@@ -100,7 +99,7 @@ namespace Platform.Nemesis.DAL.Models
 
         public UserSpaceDataDB DeepCopy()
         {
-            var res = new UserSpaceDataDB()
+            return new UserSpaceDataDB()
             {
                 UserId = UserId,
                 ProjectManagement = this.ProjectManagement?.DeepCopy(),
@@ -109,7 +108,6 @@ namespace Platform.Nemesis.DAL.Models
                 Companies = Companies?.Select(o => o.DeepCopy()).ToList() ?? new List<CompanySpaceDataDB>(),
                 Config = Config?.DeepCopy()
             };
-            return res;
         }
     }
 
@@ -119,14 +117,13 @@ namespace Platform.Nemesis.DAL.Models
         public long CompanyId { get; set; }
         public CompanySpaceDataDB DeepCopy()
         {
-            var res = new CompanySpaceDataDB()
+            return new CompanySpaceDataDB()
             {
                 CompanyId = CompanyId,
                 ProjectManagement = this.ProjectManagement?.DeepCopy(),
                 UserData = UserData?.ToDictionary(p => p.Key, p => p.Value),
                 Meta = Meta
             };
-            return res;
         }
     }
 
@@ -142,13 +139,12 @@ namespace Platform.Nemesis.DAL.Models
         /// </summary>
         new public BaseSpaceDataDB DeepCopy()
         {
-            var res = new BaseSpaceDataDB()
+            return new BaseSpaceDataDB()
             {
                 ProjectManagement = this.ProjectManagement?.DeepCopy(),
                 UserData = UserData?.ToDictionary(p => p.Key, p => p.Value),
                 Meta = Meta
             };
-            return res;
         }
 
         /// <summary>
@@ -210,12 +206,11 @@ namespace Platform.Nemesis.DAL.Models
 
         public ProjectManagement DeepCopy()
         {
-            var res = new ProjectManagement()
+            return new ProjectManagement()
             {
                 Folders = Folders?.Select(o => o.DeepCopy()).ToList(),
                 Projects = Projects?.Select(o => o).ToList(),
             };
-            return res;
         }
     }
 
