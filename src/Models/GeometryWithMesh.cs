@@ -155,7 +155,7 @@ namespace Platform.Nemesis.DAL.Models
             }
             // With no stored entry, the current property value (0 by default) is written into user
             // data as JSON, so Get has a side effect.
-            _userData["coveToolProjectId"] = ((object)CoveToolProjectId).AsJson();
+            _userData["coveToolProjectId"] = CoveToolProjectId.AsJson();
             return CoveToolProjectId;
         }
 
@@ -167,7 +167,7 @@ namespace Platform.Nemesis.DAL.Models
         {
             // The id is written to user data first and then to the property. This keeps both equal
             // for later Get calls.
-            _userData["coveToolProjectId"] = ((object)coveToolProjectId).AsJson();
+            _userData["coveToolProjectId"] = coveToolProjectId.AsJson();
             CoveToolProjectId = coveToolProjectId;
         }
     }
